@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public static class GameInput
+{
+    public static Vector2 direction;
+    public static bool doubleTap;
+}

@@ -1,0 +1,7 @@
+namespace Helpers
+{
+    public static class GameSettings
+    {
+        public static bool haveInternetConnection;
+    }
+}

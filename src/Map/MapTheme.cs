@@ -1,0 +1,7 @@
+namespace Map
+{
+    public enum MapTheme
+    {
+        City, Farm, Forest, Highway, MilitaryDirt, MilitaryCity
+    }
+}
