@@ -35,8 +35,8 @@ public class GoogleAnalytics
 /// <summary>The achievements platform.</summary>
 public static class GameServices
 {
-    public static readonly HashSet<string> unlocked = new HashSet<string>();
-    public static void UnlockAchievement(string id) { unlocked.Add(id); Console.WriteLine("Achievement: " + id); }
+    public static readonly List<string> reported = new List<string>();
+    public static void UnlockAchievement(string id) { reported.Add(id); Console.WriteLine("Achievement: " + id); }
 }
 
 public class UM_NotificationController
