@@ -64,7 +64,6 @@ namespace UnityEngine
         public bool applyRootMotion;
         readonly Dictionary<string, int> integers = new Dictionary<string, int>();
         public void SetInteger(string name, int value) { integers[name] = value; }
-        public int GetInteger(string name) { int v; integers.TryGetValue(name, out v); return v; }
     }
 
     public class Camera : Behaviour

@@ -141,9 +141,11 @@ public class ProgressTests : GameTest
         HumanBase.activeHuman.Die();
         Do("wait 3");
         Assert.NotNull(Find("SampleBundle"));
+        Assert.True(GameCamera.instance.cam.orthographic);
         Assert.Equal(5, GameData.muteSampleBundle);
         Do("tap SampleBundle.pickChar2");
         Assert.Null(Find("SampleBundle"));
+        Assert.False(GameCamera.instance.cam.orthographic);
         HumanBaseData trial = Main.activeSkin;
         Assert.False(trial.Unlocked);
         Assert.Same(trial, Main.sampleBundleSkin);

@@ -25,7 +25,21 @@ public class RoundTests : GameTest
         Do("wait 3");
         Assert.Equal(2, game.enemies.Count);
         Assert.True(HumanBase.activeHuman.isChased);
-        Assert.Null(Find("Explosion(Clone)"));
+    }
+
+    [Fact]
+    public void ChargingVehicleExplodesAtThePlayerAndEndsTheRound()
+    {
+        Launch();
+        GameManager game = GameManager.instance;
+        Do("tap GameManager.StartGame");
+        Vector3 player = HumanBase.activeHuman.transform.position;
+        ExplodingVehicles car = Object.Instantiate(game.currentExplodingVehicle[0], player + new Vector3(30, 0, 0), Quaternion.LookRotation(new Vector3(-1, 0, 0)));
+        car.ActiveCharge();
+        Do("wait 2");
+        Assert.False(car);
+        Assert.NotNull(Find("Explosion(Clone)"));
+        Assert.False(game.ingame);
     }
 
     [Fact]
@@ -39,6 +53,7 @@ public class RoundTests : GameTest
 
         Do("wait 15.2");
         Assert.Equal("Level 2", Text("LevelText"));
+        Assert.Equal(HumanBase.activeHuman.cameraLockPuppet.position.x, Find("Camera").transform.position.x, 3);
         Assert.Equal(8, GameManager.maxEnemy);
         Assert.True(game.spawnHeli && game.spawnSurvivors && !game.spawnVehicles);
         Assert.Equal(1.01f, AudioManager.instance.bgm.pitch, 3);
