@@ -37,8 +37,7 @@ namespace Localization
         private void Start()
         {
             // Starts in the saved language, else the first one.
-            activeIndex = Mathf.Max(0, Array.FindIndex(languanges, l => l.languange == GameData.currentLanguange));
-            SetLanguange(activeIndex);
+            SetLanguange(Mathf.Max(0, Array.FindIndex(languanges, l => l.languange == GameData.currentLanguange)));
         }
 
         public void ToggleLanguange()
