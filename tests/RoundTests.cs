@@ -208,6 +208,10 @@ public class RoundTests : GameTest
         GameObject effect = game.addEffect(game.sourceExplodeEffect, new Vector3(1, 2, 3), Quaternion.identity);
         Assert.Same(effect, game.temp.GetChild(game.temp.childCount - 1).gameObject);
         Assert.Equal(3, effect.transform.position.z);
+        game.footStep(new Vector3(1, 0, 1), Quaternion.identity);
+        Transform footStep = game.temp.GetChild(game.temp.childCount - 1);
+        Assert.Equal("FootStep(Clone)", footStep.name);
+        Assert.Equal(new Vector3(1, 0, 1), footStep.position);
         game.playSfx3D(AudioManager.instance.breakingNews, new Vector3(5, 0, 0));
         Do("wait 1");
         Assert.Equal(5, Find("Sfx breaking_news").transform.position.x);
