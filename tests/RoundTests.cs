@@ -63,6 +63,8 @@ public class RoundTests : GameTest
 
         Do("wait 15");
         Assert.Equal(6, GameManager.maxEnemy);
+        // The runner is far off the first grid by now, on a tile laid where he went.
+        Assert.InRange(HumanBase.activeHuman.transform.position.x - game.getCurrentTile().transform.position.x, -20, 20);
         Assert.True(game.spawnVehicles && game.spawnMines && !game.spawnHeli);
         Assert.NotNull(Object.FindObjectOfType<ExplodingVehicles>());
 
@@ -112,9 +114,12 @@ public class RoundTests : GameTest
     {
         Launch();
         GameManager game = GameManager.instance;
-        Object.FindObjectOfType<OpenWorldProceduralLevel>().currentTheme = theme;
+        OpenWorldProceduralLevel level = Object.FindObjectOfType<OpenWorldProceduralLevel>();
+        level.currentTheme = theme;
         game.init();
         Assert.Same(Field<ExplodingVehicles[]>(game, vehicles), game.currentExplodingVehicle);
+        Assert.Equal("LoadMap" + theme, Fabric.Answers.Answers.events.Last());
+        Assert.Equal(theme, level.currentTheme);
     }
 
     [Fact]
@@ -249,15 +254,15 @@ public class RoundTests : GameTest
         Assert.Same(Resources.Load<Material>("Seasonal/ElfSkin"), GameManager.instance.getSurvivorMaterial());
 
         Main.activeSkin = Character("vampire");
-        var themes = Enumerable.Range(0, 12).Select(i =>
+        var tiles = Enumerable.Range(0, 12).Select(i =>
         {
             GameManager.instance.init();
             Host.Frame();
-            return Object.FindObjectOfType<OpenWorldProceduralLevel>().currentTheme;
+            return GameManager.instance.getCurrentTile().name;
         }).ToList();
         Assert.Null(Find("WinterHat(Clone)"));
-        Assert.Contains(MapTheme.City, themes);
-        Assert.Contains(MapTheme.Farm, themes);
+        Assert.Contains("Field(Clone)", tiles);
+        Assert.Contains(tiles, t => t != "Field(Clone)");
     }
 
     [Fact]

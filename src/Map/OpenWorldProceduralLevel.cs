@@ -7,7 +7,7 @@ namespace Map
 {
     /// <summary>
     /// Lays a small random grid of tiles for each round, from the season's tile set at its chance,
-    /// else from its own, and holds the level's settings.
+    /// else from its own, then a tile wherever the runner leaves them, and holds the level's settings.
     /// </summary>
     public class OpenWorldProceduralLevel : MonoBehaviour
     {
@@ -22,6 +22,7 @@ namespace Map
         [SerializeField] private Material survivorSkin;
 
         private List<FixedTile> tiles = new List<FixedTile>();
+        private TileData activeTileData;
 
         public void init()
         {
@@ -31,24 +32,37 @@ namespace Map
             }
             tiles.Clear();
 
-            TileData activeTileData = tileData;
+            activeTileData = tileData;
             SeasonalDate season = Main.instance.activeSeason;
             if (season != null && season.customTileData != null && Random.value < season.customTileChance)
             {
                 activeTileData = season.customTileData;
             }
-            currentTheme = activeTileData.theme;
 
             for (int x = 0; x < gridSize; x++)
             {
                 for (int z = 0; z < gridSize; z++)
                 {
-                    FixedTile tile = Instantiate(activeTileData.tiles[Random.Range(0, activeTileData.tiles.Length)],
-                        new Vector3(x * tileSize, 0, z * tileSize), Quaternion.identity);
-                    tile.transform.SetParent(transform);
-                    tiles.Add(tile);
+                    layTile(x, z);
                 }
             }
+        }
+
+        private void Update()
+        {
+            if (activeTileData != null && HumanBase.activeHuman != null)
+            {
+                getCurrentTile();
+            }
+        }
+
+        private FixedTile layTile(double x, double z)
+        {
+            FixedTile tile = Instantiate(activeTileData.tiles[Random.Range(0, activeTileData.tiles.Length)],
+                new Vector3((float)x * tileSize, 0, (float)z * tileSize), Quaternion.identity);
+            tile.transform.SetParent(transform);
+            tiles.Add(tile);
+            return tile;
         }
 
         public Vector3 getPlayerSpawnPoint()
@@ -82,7 +96,7 @@ namespace Map
         }
 
         /// <summary>
-        /// The tile whose square holds the player, or null off the grid.
+        /// The tile whose square holds the player; off the laid tiles, a new one there.
         /// </summary>
         public FixedTile getCurrentTile()
         {
@@ -95,7 +109,7 @@ namespace Map
                     return tiles[i];
                 }
             }
-            return null;
+            return layTile(System.Math.Round(player.x / tileSize), System.Math.Round(player.z / tileSize));
         }
 
         public void OnEnemySpawned(EnemyBase enemy)

@@ -3,12 +3,11 @@ using UnityEngine;
 namespace Map
 {
     /// <summary>
-    /// A tile set and the theme it makes.
+    /// A set of tiles for a level to lay.
     /// </summary>
     [CreateAssetMenu(menuName = "TileData")]
     public class TileData : ScriptableObject
     {
-        public MapTheme theme;
         public FixedTile[] tiles;
     }
 }
