@@ -72,6 +72,7 @@ public class PanelAnimatorMovement : PanelAnimator
     {
         PanelInit();
         rectTransform.anchoredPosition = endPosition;
+        progress = duration;
         isShow = false;
         base.gotoEnd();
     }

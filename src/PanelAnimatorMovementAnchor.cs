@@ -63,7 +63,7 @@ class PanelAnimatorMovementAnchor : PanelAnimator
             if (progress < 1)
             {
                 // Uses scaled time, so the movement stalls while timeScale is 0.
-                progress += Time.deltaTime;
+                progress += Time.deltaTime / duration;
             }
             else
             {
@@ -77,7 +77,7 @@ class PanelAnimatorMovementAnchor : PanelAnimator
 
             if (progress > 0)
             {
-                progress -= Time.deltaTime;
+                progress -= Time.deltaTime / duration;
             }
             else
             {
@@ -86,7 +86,7 @@ class PanelAnimatorMovementAnchor : PanelAnimator
             }
         }
 
-        transform.position = Vector3.Lerp(startAnchor.position, endAnchor.position, animCurve.Evaluate(progress / duration));
+        transform.position = Vector3.Lerp(startAnchor.position, endAnchor.position, animCurve.Evaluate(progress));
 
     }
 

@@ -187,7 +187,7 @@ namespace UnityEngine
     public class WWW
     {
         static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
-        readonly byte[] bytes = new byte[0];
+        public readonly byte[] bytes = new byte[0];
         public string error;
 
         public WWW(string url)
@@ -204,15 +204,6 @@ namespace UnityEngine
         }
 
         public string text { get { return Encoding.UTF8.GetString(bytes); } }
-
-        public Texture2D texture
-        {
-            get
-            {
-                var t = new Texture2D(2, 2);
-                return t.LoadImage(bytes) ? t : null;
-            }
-        }
     }
 
     public static class JsonUtility

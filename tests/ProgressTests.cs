@@ -27,11 +27,11 @@ public class ProgressTests : GameTest
     public void ProgressIsSavedOnQuitAndFoundOnTheNextLaunch()
     {
         Launch();
-        // A first launch starts every timer now and writes them at once; the default character is
-        // unlocked in memory only.
+        // A first launch starts every timer now and writes them at once, with the default
+        // character's unlock flag.
         Assert.Equal(GameData.firstTimeStart.Ticks.ToString(), PlayerPrefs.GetString("timeStartTask"));
         Assert.Equal(new[] { "runner" }, GameData.unlockedCharsID);
-        Assert.Equal(0, PlayerPrefs.GetInt("runner"));
+        Assert.Equal(1, PlayerPrefs.GetInt("runner"));
         Assert.Same(Character("runner"), Main.activeSkin);
         DateTime firstStart = GameData.firstTimeStart;
         GameData.money = 75;
@@ -43,7 +43,7 @@ public class ProgressTests : GameTest
         Assert.Equal(firstStart, GameData.firstTimeStart);
         Assert.InRange(GameData.money, 275, 294);
         Assert.Equal(120, GameData.nextGiftDuration);
-        Assert.True(Character("cop").Unlocked);
+        Assert.True(Character("cop").Unlocked && Character("runner").Unlocked);
         Assert.False(Character("nurse").Unlocked);
         Assert.Same(Character("cop"), Main.activeSkin);
         Assert.Null(Find("GiftPopup"));

@@ -54,10 +54,13 @@ public class ScreenTests : GameTest
         Assert.NotNull(Find("SettingsPanel"));
         Assert.NotNull(Find("Background"));
         Assert.Null(Find("MainPanel"));
-        Do("tap UI.SettingsScreen.SettingsClose", "wait 1");
+        Do("back", "wait 1");
         Assert.Null(Find("SettingsPanel"));
         Assert.Null(Find("Background"));
         Assert.Null(Find("MainPanel"));
+        Assert.Null(Find("QuitPrompt"));
+        Do("back");
+        Assert.NotNull(Find("QuitPrompt"));
     }
 
     [Fact]
@@ -90,6 +93,16 @@ public class ScreenTests : GameTest
         Assert.Null(Find("Background"));
         Do("tap UI.SettingsScreen.init", "wait 0.5");
         Assert.InRange(main.position.y, -999, -1);
+
+        // Both kinds of panel keep to their duration, and one put at its end slides out from there.
+        Scenes.Set(main.GetComponent<PanelAnimatorMovementAnchor>(), "duration", 0.5f);
+        credits.gameObject.SetActive(true);
+        credits.gotoEnd();
+        credits.hide();
+        Do("wait 0.2");
+        Assert.InRange(rect.anchoredPosition.y, -799, -1);
+        Do("wait 0.3", "back", "wait 0.6");
+        Assert.Equal(-1000, main.position.y, 3);
     }
 
     [Fact]

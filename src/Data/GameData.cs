@@ -116,11 +116,12 @@ namespace Data
 				}
 			}
 
-			// If nothing is unlocked, the default character is unlocked in memory only. Its
-			// PlayerPrefs flag is not set here.
+			// If nothing is unlocked, the default character is unlocked and its flag stored, so it
+			// stays unlocked once another character is.
 			if (unlockedCharsID.Count == 0) {
 				Main.instance.defaultCharacter.Unlocked=true;
 				unlockedCharsID.Add(Main.instance.defaultCharacter.characterID);
+				PlayerPrefs.SetInt(Main.instance.defaultCharacter.characterID, 1);
 			}
 
 			// The ID falls back to the default here, but Main.selectedSkin is only set by the loop
@@ -136,6 +137,7 @@ namespace Data
 				firstTimeStart=DateTime.UtcNow;
 				timeStartToNextGift=firstTimeStart;
 				timeStartTask=firstTimeStart;
+				timeRefreshHouseads=firstTimeStart;
 
 				PlayerPrefs.SetString("firstTimeStart",firstTimeStart.Ticks.ToString());
 				PlayerPrefs.SetString("timeStartToNextGift",firstTimeStart.Ticks.ToString());
@@ -145,8 +147,6 @@ namespace Data
 				firstTimeStart=parseTime("firstTimeStart");
 				timeStartToNextGift=parseTime("timeStartToNextGift");
 				timeStartTask=parseTime("timeStartTask");
-				// timeRefreshHouseads is only given a value on this branch. On a first launch it
-				// keeps its default until saveData writes it.
 				timeRefreshHouseads=parseTime("timeRefreshHouseads");
 			}
 			// Loading runs at startup, so reminders scheduled in an earlier session are cleared

@@ -120,8 +120,7 @@ namespace Helpers
                         if (bytes != null && bytes.Length > 0)
                         {
                             Texture2D texx = new Texture2D(2, 2);
-                            texx.LoadImage(bytes);
-                            if (texx)
+                            if (texx.LoadImage(bytes))
                             {
                                 sd.AdsImage = Sprite.Create(texx, new Rect(0, 0, texx.width, texx.height), Vector2.one * 0.5f, 100f);
                                 if (sd.slotid.ToLower().Contains("fallback"))
@@ -241,12 +240,14 @@ namespace Helpers
 
         IEnumerator LoadImage(SlotData slot)
         {
-            // A failed request leaves AdsImage unset, and the caller then drops the slot.
+            // A failed request, or a reply that is not an image, leaves AdsImage unset, and the
+            // caller then drops the slot.
             WWW www = new WWW(slot.imgurl);
             yield return www;
-            if (www.texture)
+            Texture2D texx = new Texture2D(2, 2);
+            if (string.IsNullOrEmpty(www.error) && texx.LoadImage(www.bytes))
             {
-                slot.AdsImage = Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), Vector2.one * 0.5f, 100f);
+                slot.AdsImage = Sprite.Create(texx, new Rect(0, 0, texx.width, texx.height), Vector2.one * 0.5f, 100f);
             }
         }
 

@@ -70,8 +70,8 @@ namespace UI
         }
 
         /// <summary>
-        /// Opens only the settings panel. SettingsClose then hides the whole screen instead of
-        /// returning to the main panel.
+        /// Opens only the settings panel. SettingsClose, also on back, then hides the whole screen
+        /// instead of returning to the main panel.
         /// </summary>
         public void InitSettingsOnly()
         {
@@ -84,6 +84,7 @@ namespace UI
             mainPanel.gameObject.SetActive(false);
 
             settingsPanel.init();
+            Main.BackButtonHandler = SettingsClose;
         }
 
         private void UpdateBgmState(bool isOn)
@@ -177,7 +178,10 @@ namespace UI
             settingsPanel.hide();
 
             if (settingsOnly)
+            {
+                Main.BackButtonHandler = QuitPrompt;
                 UIManager.HidePanels(animUI);
+            }
             else
                 Main.BackButtonHandler = Close;
         }
